@@ -16,6 +16,9 @@ namespace AppServer {
 
         private static string Texto(object valor) {
             var lista = valor as IEnumerable;
+            if (valor == null) {
+                return "null";
+            }
             return valor is string || lista == null ? Convert.ToString(valor) : "[" + string.Join(", ", lista.Cast<object>().Select(Texto)) + "]";
         }
 
