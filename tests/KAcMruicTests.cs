@@ -24,9 +24,14 @@ namespace KAcMruicBD.Tests {
             return puerto;
         }
 
-        public KAcMruic Conectar(string usuario = "usuario") {
+        public KAcMruic Cliente() {
             var cliente = new KAcMruic();
             cliente.Set_Appserver("localhost", Puerto.ToString());
+            return cliente;
+        }
+
+        public KAcMruic Conectar(string usuario = "usuario") {
+            var cliente = Cliente();
             object salida;
             string error;
             Assert.Equal(0, cliente.ProgramLogin(new object[] { usuario, "clave" }, out salida, out error));
@@ -58,8 +63,7 @@ namespace KAcMruicBD.Tests {
 
         [Fact]
         public void ProgramLogin_DevuelveLosDatosOElError() {
-            using (var cliente = new KAcMruic()) {
-                cliente.Set_Appserver("localhost", servidor.Puerto.ToString());
+            using (var cliente = servidor.Cliente()) {
                 object salida;
                 string error;
                 Assert.Equal(0, cliente.ProgramLogin(new object[] { "usuario", "clave" }, out salida, out error));
@@ -211,8 +215,7 @@ namespace KAcMruicBD.Tests {
 
         [Fact]
         public void SinProgramLogin_LaFallaLlegaComoCOMException() {
-            using (var cliente = new KAcMruic()) {
-                cliente.Set_Appserver("localhost", servidor.Puerto.ToString());
+            using (var cliente = servidor.Cliente()) {
                 object salida;
                 string error;
                 var e = Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));

@@ -15,10 +15,10 @@ namespace AppServer {
         private bool sesionIniciada;
 
         private static string Texto(object valor) {
-            var lista = valor as IEnumerable;
             if (valor == null) {
                 return "null";
             }
+            var lista = valor as IEnumerable;
             return valor is string || lista == null ? Convert.ToString(valor) : "[" + string.Join(", ", lista.Cast<object>().Select(Texto)) + "]";
         }
 
