@@ -6,7 +6,7 @@ namespace KactusDiscovery {
 
         public ServiceWrapper(string valueA, string valueB) {
             var servicio = typeof(T).Name.Substring(1);
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + servicio));
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + servicio));
             Channel = factory.CreateChannel();
         }
     }

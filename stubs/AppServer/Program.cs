@@ -7,7 +7,7 @@ namespace AppServer {
     public static class Program {
         public static ServiceHost Iniciar(int puerto) {
             var host = new ServiceHost(typeof(KAcMruicWCF));
-            host.AddServiceEndpoint(typeof(KAcMruicBD.ServiceReference.IKAcMruicWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KAcMruicWCF");
+            host.AddServiceEndpoint(typeof(KAcMruicBD.ServiceReference.IKAcMruicWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KAcMruicWCF");
             host.Open();
             return host;
         }
