@@ -4,9 +4,9 @@ namespace KactusDiscovery {
     public class ServiceWrapper<T> {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB) {
+        public ServiceWrapper(string servidor, string puerto) {
             var servicio = typeof(T).Name.Substring(1);
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + servicio));
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + servicio));
             Channel = factory.CreateChannel();
         }
     }
