@@ -16,7 +16,7 @@ namespace KAcMruicBD {
         private string g_Txterror;
         private string g_servidor;
         private string g_puerto;
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KAcMruic() {
         }
@@ -87,7 +87,7 @@ namespace KAcMruicBD {
                 return com.AS_DataRequest(ProviderName, dataIn);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + e.Message);
@@ -106,7 +106,7 @@ namespace KAcMruicBD {
                 return com.AS_GetProviderNames();
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + e.Message);
@@ -125,7 +125,7 @@ namespace KAcMruicBD {
                 return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + e.Message);
@@ -144,7 +144,7 @@ namespace KAcMruicBD {
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + e.Message);
@@ -162,7 +162,7 @@ namespace KAcMruicBD {
                 throw new COMException(e.Message);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + e.Message);
@@ -208,10 +208,10 @@ namespace KAcMruicBD {
                 throw new COMException(e.Message);
             }
             catch (CommunicationException e) {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + e.Message);
@@ -226,10 +226,10 @@ namespace KAcMruicBD {
                 throw new COMException(e.Message);
             }
             catch (CommunicationException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + "  " + e.Message);
@@ -244,10 +244,10 @@ namespace KAcMruicBD {
                 throw new COMException(e.Message);
             }
             catch (CommunicationException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + "  " + e.Message);
@@ -265,10 +265,10 @@ namespace KAcMruicBD {
                 throw new COMException(e.Message);
             }
             catch (CommunicationException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + "  " + e.Message);
@@ -285,10 +285,10 @@ namespace KAcMruicBD {
                 throw new COMException(e.Message);
             }
             catch (CommunicationException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + "  " + e.Message);
@@ -304,10 +304,10 @@ namespace KAcMruicBD {
                 throw new COMException(e.Message);
             }
             catch (CommunicationException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e) {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e) {
                 throw new COMException(e.GetType().FullName + "  " + e.Message);
