@@ -47,7 +47,7 @@ namespace KAcMruicBD {
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData) {
             CommandText = CommandText == null ? "" : CommandText;
             Params = Params == DBNull.Value ? "" : Params;
-            var dataIn = Params is object[] && !(Params is DBNull) ? (object[])Params : new[] { Params };
+            var dataIn = Params is object[] ? (object[])Params : new[] { Params };
 
             try {
                 var result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref dataIn, ref OwnerData);
