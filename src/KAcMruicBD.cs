@@ -278,8 +278,7 @@ namespace KAcMruicBD {
         public int GenerarRMT(object pDataIN) {
             try {
                 var entrada = (object[])pDataIN;
-                var valor = com.GenerarRMT(entrada);
-                return valor;
+                return com.GenerarRMT(entrada);
             }
             catch (FaultException e) {
                 throw new COMException(e.Message);
